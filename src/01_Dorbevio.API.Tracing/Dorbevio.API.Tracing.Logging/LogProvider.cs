@@ -40,6 +40,7 @@ namespace Dorbevio.API.Tracing.Logging
             var ex = (Exception)e.ExceptionObject;
             GetLoggerFor(typeof(LogProvider)).WriteErrorException("Fatal Application Exception", ex);
             HandleInnerException(ex);
+            ShutdownLogProvider();
         }
 
         private static bool HandleInnerException(Exception ex)
