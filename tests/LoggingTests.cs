@@ -243,10 +243,8 @@ namespace Dorbevio.API.Tracing.Logging.Tests
 
             using (Process host = Process.Start(start))
             {
-                var error = host.StandardError.ReadToEndAsync();
-                string output = host.StandardOutput.ReadToEnd();
-                Assert.True(host.WaitForExit(60000), "host did not end: " + error.Result);
-                return output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+                Assert.True(host.WaitForExit(60000), "host did not end");
+                return host.StandardOutput.ReadToEnd().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
             }
         }
     }
