@@ -186,6 +186,7 @@ namespace Dorbevio.API.Tracing.Logging.Tests
             int line = new StackFrame(0, true).GetFileLineNumber() + 1;
             log.WriteLogLine("job 11 info");
             log.WriteErrorException(new InvalidOperationException("legacy"));
+            log.WriteLogArray("one null", (object)null);
 
             LoggingEvent[] events = Memory().GetEvents().Where(e => e.LoggerName == "Job11").ToArray();
             Assert.Equal(Level.Info, events[0].Level);
@@ -193,6 +194,7 @@ namespace Dorbevio.API.Tracing.Logging.Tests
             Assert.Equal(Level.Error, events[1].Level);
             Assert.Contains("LogWritesSynchronously", events[1].RenderedMessage);
             Assert.Contains("Message:\tlegacy", events[1].RenderedMessage);
+            Assert.EndsWith("one null" + Environment.NewLine + "null", events[2].RenderedMessage);
         }
 
         private static void Job9Method()

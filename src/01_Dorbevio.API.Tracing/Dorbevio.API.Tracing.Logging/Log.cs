@@ -504,7 +504,7 @@ namespace Dorbevio.API.Tracing.Logging
                 else if (inputArray.Length <= 0)
                     inputArray = new[] { ">DevMsg: Array is empty<" };
 
-                if (inputArray.Length == 1)
+                if (inputArray.Length == 1 && inputArray[0] != null)
                 {
                     if (inputArray[0].GetType().IsArray)
                         lines = inputArray[0] as IEnumerable;
