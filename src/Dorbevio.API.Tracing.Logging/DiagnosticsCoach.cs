@@ -16,17 +16,17 @@ namespace Dorbevio.API.Tracing.Logging
         public static void CoachAction(Action a, string nameOfAction = null)
         {
             nameOfAction = nameOfAction == null ? a.Method.Name : nameOfAction;
-            Stopwatch dc = new Stopwatch();
+            Stopwatch stopwatch = new Stopwatch();
 
-            dc.Start();
+            stopwatch.Start();
 
             a();
 
-            dc.Stop();
+            stopwatch.Stop();
 
             var logger = LogProvider.GetLoggerFor(typeof (DiagnosticsCoach));
-            logger.WriteInfo("Diagnostics Coach took time for method {0} => Time Elapsed {1}", nameOfAction, dc.Elapsed);
-            dc.Reset();
+            logger.WriteInfo("Diagnostics Coach took time for method {0} => Time Elapsed {1}", nameOfAction, stopwatch.Elapsed);
+            stopwatch.Reset();
         }
     }
 }

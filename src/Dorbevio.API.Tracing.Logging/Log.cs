@@ -523,11 +523,11 @@ namespace Dorbevio.API.Tracing.Logging
 
             if (lines != null)
             {
-                foreach (var line1 in lines)
+                foreach (var entry in lines)
                 {
                     output += Environment.NewLine;
-                    if (line1 != null)
-                        output += line1;
+                    if (entry != null)
+                        output += entry;
                     else
                         output += "null";
                 }
@@ -592,22 +592,22 @@ namespace Dorbevio.API.Tracing.Logging
             if (text == null)
                 text = "null";
 
-            var adder = string.Empty;
+            var eyeLine = string.Empty;
 
             for (int i = 0; i < title.Length; i++)
             {
-                adder += "=";
+                eyeLine += "=";
             }
 
 
-            var debugAssert = new[]{
-                "===================" + adder + "=============================",
+            var lines = new[]{
+                "===================" + eyeLine + "=============================",
                 "======== EC DEBUG : " + title + " ===========================",
                 "\t" + text,
-                "===================" + adder + "============================="
+                "===================" + eyeLine + "============================="
             };
 
-            return ConstructGenericLogText(Debug, title, line, debugAssert, false, true);
+            return ConstructGenericLogText(Debug, title, line, lines, false, true);
         }
 
         #endregion
@@ -707,13 +707,13 @@ namespace Dorbevio.API.Tracing.Logging
         {
             try
             {
-                var aTtl = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute));
-                var aCmp = (AssemblyCompanyAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyCompanyAttribute));
-                var aVrs = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof (AssemblyFileVersionAttribute));
+                var assemblyTitleAttribute = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute));
+                var company = (AssemblyCompanyAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyCompanyAttribute));
+                var assemblyFileVersionAttribute = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof (AssemblyFileVersionAttribute));
 
-                WriteLogLine(@"Assembly Title: " + aTtl.Title);
-                WriteLogLine(@"Company: " + aCmp.Company);
-                WriteLogLine(@"File Version: " + aVrs.Version);
+                WriteLogLine(@"Assembly Title: " + assemblyTitleAttribute.Title);
+                WriteLogLine(@"Company: " + company.Company);
+                WriteLogLine(@"File Version: " + assemblyFileVersionAttribute.Version);
                 WriteLogLine(@"File Location: " + Directory.GetCurrentDirectory());
             }
             catch (Exception e)

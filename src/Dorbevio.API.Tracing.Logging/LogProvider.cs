@@ -136,9 +136,9 @@ namespace Dorbevio.API.Tracing.Logging
         /// <returns></returns>
         public static bool ShutdownLogProvider()
         {
-            var logger = ServiceLocator.GetInstance<LogWorker>();
+            var worker = ServiceLocator.GetInstance<LogWorker>();
 
-            bool didShutdown = logger.Shutdown(5);
+            bool didShutdown = worker.Shutdown(5);
             ServiceLocator.GetInstance<LogWorker>().Abort();
 
             return didShutdown;
