@@ -130,7 +130,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -160,7 +159,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -191,7 +189,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -221,7 +218,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -249,7 +245,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -278,7 +273,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -307,7 +301,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -336,7 +329,6 @@ namespace Dorbevio.API.Tracing.Logging
             try
             {
                 var stackFrame = new StackFrame(1, true);
-                stackFrame.GetFileLineNumber();
                 line = stackFrame.GetFileLineNumber();
             }
             catch (Exception)
@@ -367,7 +359,6 @@ namespace Dorbevio.API.Tracing.Logging
                 try
                 {
                     var stackFrame = new StackFrame(1, true);
-                    stackFrame.GetFileLineNumber();
                     line = stackFrame.GetFileLineNumber();
                 }
                 catch (Exception)
@@ -398,7 +389,6 @@ namespace Dorbevio.API.Tracing.Logging
                 try
                 {
                     stackFrame = new StackFrame(1, true);
-                    stackFrame.GetFileLineNumber();
                     line = stackFrame.GetFileLineNumber();
                 }
                 catch (Exception)

@@ -97,8 +97,7 @@ namespace Dorbevio.API.Tracing.Logging
         {
             FileAppender fileAppender = ((Hierarchy)LogManager.GetRepository())
                 .Root.Appenders.OfType<FileAppender>().FirstOrDefault();
-            string fileName = fileAppender == null ? string.Empty : fileAppender.File;
-            return fileName;
+            return fileAppender == null ? string.Empty : fileAppender.File;
         }
 
         /// <summary>
@@ -159,8 +158,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg1">The argument1.</param>
         public void WriteInfo(string text, object arg1)
         {
-            string editedLogText = GetFormattedString(text, arg1);
-            WriteInfoObject(editedLogText);
+            WriteInfoObject(GetFormattedString(text, arg1));
         }
 
         /// <summary>
@@ -171,8 +169,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg2">The argument2.</param>
         public void WriteInfo(string text, object arg1, object arg2)
         {
-            string editedLogText = GetFormattedString(text, arg1, arg2);
-            WriteInfoObject(editedLogText);
+            WriteInfoObject(GetFormattedString(text, arg1, arg2));
         }
 
         /// <summary>
@@ -184,8 +181,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg3">The argument 3.</param>
         public void WriteInfo(string text, object arg1, object arg2, object arg3)
         {
-            string editedLogText = GetFormattedString(text, arg1, arg2, arg3);
-            WriteInfoObject(editedLogText);
+            WriteInfoObject(GetFormattedString(text, arg1, arg2, arg3));
         }
 
         /// <summary>
@@ -195,8 +191,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="args">The args as arguments for the text fields.</param>
         public void WriteInfo(string text, params object[] args)
         {
-            string editedLogText = GetFormattedString(text, args);
-            WriteInfoObject(editedLogText);
+            WriteInfoObject(GetFormattedString(text, args));
         }
 
         /// <summary>
@@ -257,8 +252,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg1">The argument1.</param>
         public void WriteDebug(string text, object arg1)
         {
-            string editedLogText = GetFormattedString(text, arg1);
-            WriteDebugObject(editedLogText);
+            WriteDebugObject(GetFormattedString(text, arg1));
         }
 
         /// <summary>
@@ -269,8 +263,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg2">The argument2.</param>
         public void WriteDebug(string text, object arg1, object arg2)
         {
-            string editedLogText = GetFormattedString(text, arg1, arg2);
-            WriteDebugObject(editedLogText);
+            WriteDebugObject(GetFormattedString(text, arg1, arg2));
         }
 
         /// <summary>
@@ -282,8 +275,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg3">The argument3.</param>
         public void WriteDebug(string text, object arg1, object arg2, object arg3)
         {
-            string editedLogText = GetFormattedString(text, arg1, arg2, arg3);
-            WriteDebugObject(editedLogText);
+            WriteDebugObject(GetFormattedString(text, arg1, arg2, arg3));
         }
 
         /// <summary>
@@ -293,8 +285,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="args">The args.</param>
         public void WriteDebug(string text, params object[] args)
         {
-            string editedLogText = GetFormattedString(text, args);
-            WriteDebugObject(editedLogText);
+            WriteDebugObject(GetFormattedString(text, args));
         }
 
         /// <summary>
@@ -404,8 +395,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg1">The argument1.</param>
         public void WriteError(string text, object arg1)
         {
-            string editedLogText = GetFormattedString(text, arg1);
-            WriteErrorObject(editedLogText);
+            WriteErrorObject(GetFormattedString(text, arg1));
         }
 
         /// <summary>
@@ -416,8 +406,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg2">The argument2.</param>
         public void WriteError(string text, object arg1, object arg2)
         {
-            string editedLogText = GetFormattedString(text, arg1, arg2);
-            WriteErrorObject(editedLogText);
+            WriteErrorObject(GetFormattedString(text, arg1, arg2));
         }
 
         /// <summary>
@@ -429,8 +418,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="arg3">The argument3.</param>
         public void WriteError(string text, object arg1, object arg2, object arg3)
         {
-            string editedLogText = GetFormattedString(text, arg1, arg2, arg3);
-            WriteErrorObject(editedLogText);
+            WriteErrorObject(GetFormattedString(text, arg1, arg2, arg3));
         }
 
         /// <summary>
@@ -440,8 +428,7 @@ namespace Dorbevio.API.Tracing.Logging
         /// <param name="args">The args.</param>
         public void WriteError(string text, params object[] args)
         {
-            string editedLogText = GetFormattedString(text, args);
-            WriteErrorObject(editedLogText);
+            WriteErrorObject(GetFormattedString(text, args));
         }
 
         /// <summary>
@@ -564,13 +551,11 @@ namespace Dorbevio.API.Tracing.Logging
             // insert argument fields in the given string
             try
             {
-                string formattedString = string.Format(text, args1);
-                return formattedString;
+                return string.Format(text, args1);
             }
             catch (Exception)
             {
-                string formattedString = text.Replace("{0}", args1.ToString());
-                return formattedString;
+                return text.Replace("{0}", args1.ToString());
             }
         }
 
@@ -786,8 +771,7 @@ namespace Dorbevio.API.Tracing.Logging
                 sb.Append(Environment.NewLine + "xxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxx");
             }
 
-            string text = sb.ToString();
-            return text;
+            return sb.ToString();
         }
 
         /// <summary>
@@ -819,10 +803,9 @@ namespace Dorbevio.API.Tracing.Logging
                 stackFrame = null;
             }
 
-            int? fileLineNumber = stackFrame != null && i != 100
+            return stackFrame != null && i != 100
                 ? stackFrame.GetFileLineNumber()
-                : (int?)null;
-            return fileLineNumber;
+                : null;
         }
 
         /// <summary>
@@ -870,13 +853,11 @@ namespace Dorbevio.API.Tracing.Logging
                     currentException = currentException.InnerException;
                 }
 
-                string text = ConstructGenericLogText(title, exceptionLines.ToArray(), true, true);
-                return text;
+                return ConstructGenericLogText(title, exceptionLines.ToArray(), true, true);
             }
             else
             {
-                string text = ConstructGenericLogText(title, null, true, true);
-                return text;
+                return ConstructGenericLogText(title, null, true, true);
             }
         }
 
@@ -901,15 +882,13 @@ namespace Dorbevio.API.Tracing.Logging
                 eyeLine += "=";
             }
 
-            string[] lines;
-            lines = new string[4];
+            string[] lines = new string[4];
             lines[0] = string.Format("==================={0}=============================", eyeLine);
             lines[1] = string.Format("======== EC DEBUG : {0} ===========================", title);
             lines[2] = string.Format("\t{0}", text);
             lines[3] = string.Format("==================={0}=============================", eyeLine);
 
-            string output = ConstructGenericLogText(title, lines, false, true);
-            return output;
+            return ConstructGenericLogText(title, lines, false, true);
         }
 
         /// <summary>

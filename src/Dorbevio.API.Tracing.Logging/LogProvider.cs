@@ -64,20 +64,18 @@ namespace Dorbevio.API.Tracing.Logging
         public static ILog GetLoggerFor(string nameOfLoggingInstance)
         {
             ILog result;
-            string name;
 
             lock (GetProviderLock)
             {
-                name = nameOfLoggingInstance;
-                if (!Loggers.ContainsKey(name))
+                if (!Loggers.ContainsKey(nameOfLoggingInstance))
                 {
                     var logger = ServiceLocator.GetInstance<ILog>();
-                    logger.Initialize(name);
+                    logger.Initialize(nameOfLoggingInstance);
 
-                    Loggers.Add(name, logger);
+                    Loggers.Add(nameOfLoggingInstance, logger);
                 }
 
-                Loggers.TryGetValue(name, out result);
+                Loggers.TryGetValue(nameOfLoggingInstance, out result);
             }
 
             return result;
@@ -139,7 +137,7 @@ namespace Dorbevio.API.Tracing.Logging
             var worker = ServiceLocator.GetInstance<LogWorker>();
 
             bool didShutdown = worker.Shutdown(5);
-            ServiceLocator.GetInstance<LogWorker>().Abort();
+            worker.Abort();
 
             return didShutdown;
         }
